@@ -1,8 +1,6 @@
 #region
 
 using System;
-using Melradex.DataModel.DataDictionary.Context;
-using Melradex.Services.Utilities.DataConversion.DataConverter;
 
 #endregion
 
@@ -13,6 +11,8 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private sealed partial class l
         {
 #pragma warning disable IDE1006 // Naming Styles
+            internal SourceDestObjectRels row;
+
             internal bool dm(SourceDestObjectRels x)
             {
                 return x.ParentItemId == row.ChildItemId && !string.IsNullOrEmpty(x.Rel_Type) &&

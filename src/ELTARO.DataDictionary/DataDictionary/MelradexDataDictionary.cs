@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Melradex.Shared.DataConnection.DataConnection;
 using Melradex.Shared.Log;
 using Melradex.Shared.MelradexException;
 

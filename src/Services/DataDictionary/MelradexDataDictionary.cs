@@ -164,7 +164,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             return LookupTablesCollection.Values.FirstOrDefault(lt => lt.Entity?.Entity_Name == lookupName);
         }
 
-        private object GetDestItemsForItemByItemID(int relID, int parentItemId, int childItemId)
+        private dynamic GetDestItemsForItemByItemID(int relID, int parentItemId, int childItemId)
         {
             MELRADEXLogger.LogStartMethod();
 
@@ -263,7 +263,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             return attrDataObject;
         }
 
-        private object GetAttrFilterRel(int filterId)
+        private dynamic GetAttrFilterRel(int filterId)
         {
             MELRADEXLogger.LogStartMethod();
 
@@ -525,7 +525,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             return sqlLookUpStatement;
         }
 
-        private object GetAttrLookupSqlByLookUpID(int lookUpId)
+        private dynamic GetAttrLookupSqlByLookUpID(int lookUpId)
         {
             MELRADEXLogger.LogStartMethod();
 

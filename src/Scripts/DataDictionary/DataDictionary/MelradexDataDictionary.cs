@@ -12,11 +12,6 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
     /// </summary>
     public partial class MelradexDataDictionary : ISPIDataDictionary, IDisposable
         {
-        /// <summary>
-        /// The object used to lock the collection.
-        /// </summary>
-        private static readonly object Lock = new object();
-
         #region ISPIDataDictionary Members
 
         /// <summary>
@@ -188,7 +183,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         /// <returns>The attribute relationship from dictionary.</returns>
         /// <exception cref="Melradex.Shared.MelradexException.MelradexBaseException">GetAttrRel failed.
         /// ' + ex</exception>
-        private object GetAttrRel(int relationShipId)
+        private dynamic GetAttrRel(int relationShipId)
             {
             MELRADEXLogger.LogStartMethod();
 
