@@ -28,7 +28,7 @@ namespace Melradex.DataModel.DataDictionary
             Password = Convert.ToString(args[3]);
             ConnectionType = Convert.ToString(args[4]);
 
-            return _dataCoordinator.OpenConnection(ServerName, Database, User, Password, ConnectionType);
+            return _dataCoordinator.OpenConnection(ConnectionType, User, Password, ServerName, Database, "", "", "", "", "", "");
         }
 
         [ServiceFacadeMethod("CloseConnection")]
