@@ -341,7 +341,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 if (!string.IsNullOrEmpty(baseTable))
                 {
                     relatedTables.Add(baseTable);
-                    relatedTables.AddRange(from row in query select this.EntitiesCollection[row.ChildItemId].Entity_Name);
+                    relatedTables.AddRange(from row in query select this.EntitiesCollection[this.GetBaseTableIdForItem(row.ChildItemId)].Entity_Name);
 
                     entityList = relatedTables.ToArray();
                 }
@@ -449,9 +449,9 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     {
                         SourceDestObjectRels row = rel;
 
-                        relatedTables.Add(this.EntitiesCollection[row.ChildItemId].Entity_Name);
+                        relatedTables.Add(this.EntitiesCollection[this.GetBaseTableIdForItem(row.ChildItemId)].Entity_Name);
 
-                        relatedTables.AddRange(from x in this.SourceDestObjectRelsCollection.Values where x.ParentItemId == row.ChildItemId select this.EntitiesCollection[x.ChildItemId].Entity_Name);
+                        relatedTables.AddRange(from x in this.SourceDestObjectRelsCollection.Values where x.ParentItemId == row.ChildItemId select this.EntitiesCollection[this.GetBaseTableIdForItem(x.ChildItemId)].Entity_Name);
                     }
 
                     entityList = relatedTables.ToArray();

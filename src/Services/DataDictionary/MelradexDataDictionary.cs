@@ -178,18 +178,18 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     {
                         attrDataObject = new
                         {
-                            path = SourceDestObjectRelsCollection[relID].Path,
-                            parentItemId = SourceDestObjectRelsCollection[relID].ParentItemId,
-                            childItemId = SourceDestObjectRelsCollection[relID].ChildItemId
+                            Path = SourceDestObjectRelsCollection[relID].Path,
+                            ParentItemID = SourceDestObjectRelsCollection[relID].ParentItemId,
+                            ChildItemID = SourceDestObjectRelsCollection[relID].ChildItemId
                         };
                     }
                     else if (item.ChildItemId == childItemId)
                     {
                         attrDataObject = new
                         {
-                            path = SourceDestObjectRelsCollection[relID].Path,
-                            parentItemId = SourceDestObjectRelsCollection[relID].ParentItemId,
-                            childItemId = SourceDestObjectRelsCollection[relID].ChildItemId
+                            Path = SourceDestObjectRelsCollection[relID].Path,
+                            ParentItemID = SourceDestObjectRelsCollection[relID].ParentItemId,
+                            ChildItemID = SourceDestObjectRelsCollection[relID].ChildItemId
                         };
                     }
                 }
@@ -245,12 +245,12 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 var item = ItemAttributionsCollection[relationShipId];
                 attrDataObject = new
                                      {
-                                         attributeName = item.Attribution.Attribute.Attribute_Name,
-                                         entityType = item.Attribution.Entity.Entity_Name,
-                                         entityName = item.Attribution.Entity.Entity_Name,
+                                         ColName = item.Attribution.Attribute.Attribute_Name,
+                                         BaseTable = item.Attribution.Entity.Entity_Name,
+                                         TableName = item.Attribution.Entity.Entity_Name,
                                          entityId = item.Attribution.Entity_Number,
-                                         entityObject = item.Attribution.Entity.PrimaryKey,
-                                         path = item.Path
+                                         PrimaryKey = item.Attribution.Entity.PrimaryKey,
+                                         Path = item.Path
                                      };
             }
             catch (Exception exception)
@@ -274,10 +274,10 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 attrDataObject = new
                                      {
                                          filterID = filterId,
-                                         relationshipID = item.RelationshipId,
-                                         attributeValue = item.AttributeValue,
-                                         attributeName = item.Attribute.Attribute_Name,
-                                         entityName = EntitiesCollection[Convert.ToInt32(item.Item.SourceTable)]
+                                         RelationShipID = item.RelationshipId,
+                                         AttributeValue = item.AttributeValue,
+                                         Attribute_Name = item.Attribute.Attribute_Name,
+                                         Entity_Name = EntitiesCollection[Convert.ToInt32(item.Item.SourceTable)].Entity_Name
                                      };
             }
             catch (Exception exception)
@@ -480,11 +480,11 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                         {
                             sqlLookUpStatement = "SELECT ";
                             var primaryKey = string.Empty;
-                            sqlLookUpStatement += lookupSqlData.attributeName;
+                            sqlLookUpStatement += lookupSqlData.Attribute_Name;
                             sqlLookUpStatement += " FROM ";
-                            sqlLookUpStatement += lookupSqlData.entityName;
+                            sqlLookUpStatement += lookupSqlData.Entity_Name;
                             allDigit = true;
-                            primaryKey = lookupSqlData.entityId;
+                            primaryKey = lookupSqlData.PrimaryKey;
                             do
                             {
                                 indexPosition = primaryKey.IndexOf(",");
@@ -536,9 +536,9 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 {
                     objSqlLookup = new
                                        {
-                                           entityId = LookupTablesCollection[lookUpId].Entity.PrimaryKey,
-                                           entityName = LookupTablesCollection[lookUpId].Entity.Entity_Name,
-                                           attributeName = LookupTablesCollection[lookUpId].Entity.EntityIdenAtts.Attribute_Name
+                                           PrimaryKey = LookupTablesCollection[lookUpId].Entity.PrimaryKey,
+                                           Entity_Name = LookupTablesCollection[lookUpId].Entity.Entity_Name,
+                                           Attribute_Name = LookupTablesCollection[lookUpId].Entity.EntityIdenAtts.Attribute_Name
                                        };
                 }
             }

@@ -192,10 +192,10 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 {
                 result = new
                     {
-                    Source = RelationshipsCollection[relationShipId].SourceEntity.Entity_Name,
-                    Dest = RelationshipsCollection[relationShipId].DestEntity.Entity_Name,
-                    SourceKey = string.Join(", ", RelationshipsCollection[relationShipId].SourceCoratt.Attributes.Values.Select(x => x.Attribute_Number)),
-                    DestKey = string.Join(", ", RelationshipsCollection[relationShipId].DestCoratt.Attributes.Values.Select(x => x.Attribute_Number))
+                    SourceTable = RelationshipsCollection[relationShipId].SourceEntity.Entity_Name,
+                    DestTable = RelationshipsCollection[relationShipId].DestEntity.Entity_Name,
+                    SourceAttr = string.Join(", ", RelationshipsCollection[relationShipId].SourceCoratt.Attributes.Values.Select(x => x.Attribute_Number)),
+                    DestAttr = string.Join(", ", RelationshipsCollection[relationShipId].DestCoratt.Attributes.Values.Select(x => x.Attribute_Number))
                     };
                 }
             catch (Exception ex)
@@ -759,6 +759,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                         whereClause += " = ? AND ";
                         }
                     while (foundAllItemTablePKs);
+                    whereClause = whereClause.Substring(0, whereClause.Length - 5);
 
                     foreach (var column in itemColumns)
                         {

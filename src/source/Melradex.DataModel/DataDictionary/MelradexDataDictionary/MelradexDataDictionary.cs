@@ -258,7 +258,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                         }
                                     } while (hasMoreAttributes);
                                     hasMoreAttributes = true;
-                                    whereCondition += sourceTableName;
+                                    whereCondition += attrFilterRel.Entity_Name;
                                     whereCondition += ".";
                                     whereCondition += attrFilterRel.Attribute_Name;
                                     whereCondition += " = ";
