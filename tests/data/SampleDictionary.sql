@@ -101,7 +101,7 @@ INSERT INTO CodeLists VALUES
  (55, '1', 'General', 'GEN', 1, 0),
  (55, '2', 'Engineering', 'ENG', 2, 0);
 
-INSERT INTO QueryDefinitions VALUES (7, 1, 'SELECT A.CMPNT_NAME FROM COMPONENT A WHERE A.CMPNT_LOOP_ID = ?');
+INSERT INTO QueryDefinitions VALUES (7, 1, 'SELECT C_1.CMPNT_NAME FROM COMPONENT C_1 WHERE C_1.CMPNT_LOOP_ID = ?');
 
 -- The data tables that the dictionary describes.
 CREATE TABLE LOOP (LOOP_ID int PRIMARY KEY, LOOP_NAME varchar(40));
