@@ -28,6 +28,7 @@ namespace Melradex.DataDictionary.Tests
             Assert.Equal("COMPONENT", Data(7, "BASETABLE"));
             Assert.Equal("lookup", Data(7, "DATATYPE"));
             Assert.Equal("0", Data(7, "DEPENDSONID"));
+            Assert.Equal("FT", Data(6, "DEFAULTVALUE"));
             Assert.Equal("ENG", Data(7, "CATEGORY"));
             Assert.Equal("N", Data(7, "ISVIEW"));
             Assert.Equal("0", Data(7, "PATH"));
