@@ -37,6 +37,8 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
 			string	firstAlias			= "";
 
+			string	strAliasedTable;
+
 			string	szTemp				= "";
 
 			string	strLinks			= string.Empty;
@@ -186,14 +188,14 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 											// self join: every step gets its own alias
 											AddUniqueString(ref strFromList, strLinkItem.SourceTable);
 
-											firstAlias	= strLinkItem.SourceTable;
-											firstAlias	+= " ";
-											firstAlias	+= alias1.ToString();
+											strAliasedTable	= strLinkItem.SourceTable;
+											strAliasedTable	+= " ";
+											strAliasedTable	+= alias1.ToString();
 
-											AddUniqueString(ref strFromList, firstAlias);
+											AddUniqueString(ref strFromList, strAliasedTable);
 
 											if (alias != null)
-												AddUniqueString(ref szTemp, firstAlias);
+												AddUniqueString(ref szTemp, strAliasedTable);
 
 											if (alias2 != alias1)
 												tempStrWHERE	+= alias2.ToString();
@@ -284,14 +286,14 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
 										if (strLinkItem.SourceTable == strLinkItem.DestTable)
 										{
-											firstAlias	= strLinkItem.DestTable;
-											firstAlias	+= " ";
-											firstAlias	+= alias1.ToString();
+											strAliasedTable	= strLinkItem.DestTable;
+											strAliasedTable	+= " ";
+											strAliasedTable	+= alias1.ToString();
 
 											if (alias != null)
-												AddUniqueString(ref szTemp, firstAlias);
+												AddUniqueString(ref szTemp, strAliasedTable);
 
-											AddUniqueString(ref strFromList, firstAlias);
+											AddUniqueString(ref strFromList, strAliasedTable);
 
 											tempStrWHERE	+= alias1.ToString();
 											tempStrWHERE	+= ".";
@@ -330,6 +332,10 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 							while (moreThanOneResult);
 
 							moreThanOneResult = true;
+						}
+						else
+						{
+							AddUniqueString(ref strFromList, strBaseTable);	// direct relation: the item's own table
 						}
 
 						strFromList	= strFromList.Substring(1, strFromList.Length-1);

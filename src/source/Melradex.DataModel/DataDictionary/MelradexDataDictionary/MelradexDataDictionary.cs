@@ -170,9 +170,9 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                             if (first)
                                             {
                                                 String firstAlias = alias.ToString();
-                                                if (select.Substring(7, sourceTableName.Length - 7).Equals(sourceTableName + "."))
+                                                if (aliasMode == 2 && select.Substring(8).StartsWith(sourceTableName + "."))
                                                 {
-                                                    select = select.Substring(0, 7) + firstAlias + select.Substring(sourceTableName.Length);
+                                                    select = select.Substring(0, 8) + firstAlias + select.Substring(8 + sourceTableName.Length);
                                                 }
                                                 first = false;
                                             }
@@ -238,7 +238,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                             if (first)
                                             {
                                                 String firstAlias = alias.ToString();
-                                                select = select.Substring(0, 8) + firstAlias + select.Substring(sourceTableName.Length);
+                                                select = select.Substring(0, 8) + firstAlias + select.Substring(8 + sourceTableName.Length);
                                                 first = false;
                                             }
                                             alias++;
@@ -266,6 +266,10 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                 }
                             } while (hasMoreEntries);
                             hasMoreEntries = true;
+                        }
+                        else
+                        {
+                            AddUniqueString(ref fromTable, sourceTableName); // direct relation: the item's own table
                         }
                         fromTable = fromTable.Substring(1);
                         fromTable = fromTable.Substring(0, fromTable.Length - 1);
