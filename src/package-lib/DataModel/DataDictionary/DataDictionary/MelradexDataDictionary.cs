@@ -213,7 +213,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                             if (bFirstAlias)
                                             {
                                                 szAlias = cRepNo.ToString();
-                                                szSQL = szSQL.Substring(0, 7) + szAlias + szSQL.Substring(itemAttrData.BaseTable.Length);
+                                                szSQL = szSQL.Substring(0, 7) + szAlias + szSQL.Substring(7 + itemAttrData.BaseTable.Length);
                                                 bFirstAlias = false;
                                             }
                                             cRepNo++;
@@ -281,7 +281,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                             if (bFirstAlias)
                                             {
                                                 szAlias = cRepNo.ToString();
-                                                szSQL = szSQL.Substring(0, 8) + szAlias + szSQL.Substring(itemAttrData.BaseTable.Length);
+                                                szSQL = szSQL.Substring(0, 7) + szAlias + szSQL.Substring(7 + itemAttrData.BaseTable.Length);
                                                 bFirstAlias = false;
                                             }
                                             cRepNo++;
