@@ -497,8 +497,8 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                             attrID = Convert.ToInt32(primaryKey);
                             sqlLookUpStatement += " WHERE ";
                             var dataTypeCode = string.Empty;
-                            if (ItemAttributionsCollection.ContainsKey(attrID))
-                                dataTypeCode = ItemAttributionsCollection[attrID].Attribution.Attribute.Attribute_DataType;
+                            if (AttributesCollection.ContainsKey(attrID))
+                                dataTypeCode = AttributesCollection[attrID].Attribute_DataType;
 
                             if (GetAttrDataType(dataTypeCode).Contains("string"))
                             {
