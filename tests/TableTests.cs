@@ -16,9 +16,8 @@ namespace Melradex.DataDictionary.Tests
             string[] list = (string[])columnArgs[1];
             Assert.Equal(9, list.Length);
             Assert.Equal("4!CMPNT_NAME!string(50)!Tag Number!T!!!N!#", list[1]);
-            Assert.Equal("6!CMPNT_FUNC_TYPE!int!Function Type!T!!!Y#", list[3]);
-            Assert.StartsWith("7!CMPNT_MFR_ID!lookup!Manufacturer!T!SELECT MFR_NAME FROM MANUFACTURER WHERE ", list[4]);
-            Assert.EndsWith("!MFR_NAME!N!#", list[4]);
+            Assert.Equal("6!CMPNT_FUNC_TYPE!int!Function Type!T!!!Y!#", list[3]);
+            Assert.Equal("7!CMPNT_MFR_ID!lookup!Manufacturer!T!SELECT MFR_NAME FROM MANUFACTURER WHERE MFR_ID!MFR_NAME!N!#", list[4]);
 
             var (names, nameArgs) = Call("GetColumnNamesList", "loop");
             Assert.Equal(1, names);

@@ -231,12 +231,12 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     else
                     {
                         var lookUpTableName = GetAttrLookUpSQL(x.Id);
-                        lookUpTableName = lookUpTableName.Substring(0, lookUpTableName.Length - 5);
+                        lookUpTableName = lookUpTableName.Substring(0, lookUpTableName.Length - 4);
                         var referenceAtt = GetAttrReferenceToAttr(x.Id);
                         sb.Append(lookUpTableName + "!"); // LookUp Table
                         sb.Append(referenceAtt + "!");    // Reference attr
                     }
-                    sb.Append((IsAttrEnumType(x.Id) == 1) ? "Y" : "N!");
+                    sb.Append((IsAttrEnumType(x.Id) == 1) ? "Y!" : "N!");
                     sb.Append('#');
                     return sb.ToString();
                 }).ToArray();
@@ -282,12 +282,12 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     else
                     {
                         var lookUpTableName = GetAttrLookUpSQL(x.Id);
-                        lookUpTableName = lookUpTableName.Substring(0, lookUpTableName.Length - 5);
+                        lookUpTableName = lookUpTableName.Substring(0, lookUpTableName.Length - 4);
                         var referenceAtt = GetAttrReferenceToAttr(x.Id);
                         sb.Append(lookUpTableName + "!"); // LookUp Table
                         sb.Append(referenceAtt + "!");    // Reference attr
                     }
-                    sb.Append((IsAttrEnumType(x.Id) == 1) ? "Y" : "N!");
+                    sb.Append((IsAttrEnumType(x.Id) == 1) ? "Y!" : "N!");
                     sb.Append('#');
                     return sb.ToString();
                 }).ToArray();
