@@ -14,18 +14,25 @@ namespace Melradex.DataDictionary.Tests
     /// Creates the dictionary tables from the shipped schema in the test database, fills them with the
     /// sample dictionary, and opens the dictionary through the facade, as the program does.
     /// </summary>
-    public sealed class DictionaryDatabase
+    public class DictionaryDatabase
     {
         public static readonly string Server = Environment.GetEnvironmentVariable("DD_SERVER") ?? "localhost";
         public static readonly string Database = Environment.GetEnvironmentVariable("DD_DATABASE") ?? "melradex_dd";
         public static readonly string User = Environment.GetEnvironmentVariable("DD_USER") ?? "melradex";
         public static readonly string Password = Environment.GetEnvironmentVariable("DD_PASSWORD") ?? "melradex";
 
-        public DictionaryDatabase()
+        public DictionaryDatabase() : this("SampleDictionary.sql")
+        {
+        }
+
+        protected DictionaryDatabase(params string[] dataFiles)
         {
             Execute("DROP SCHEMA public CASCADE; CREATE SCHEMA public;");
             Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "DataDictionarySchema.sql")));
-            Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "SampleDictionary.sql")));
+            foreach (string dataFile in dataFiles)
+            {
+                Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", dataFile)));
+            }
             Assert.Equal(1, Call("OpenConnection", Server, Database, User, Password, "POSTGRESQL").Result);
         }
 
@@ -77,6 +84,19 @@ namespace Melradex.DataDictionary.Tests
 
     [CollectionDefinition("dictionary")]
     public class DictionaryCollection : ICollectionFixture<DictionaryDatabase>
+    {
+    }
+
+    /// <summary>The sample dictionary with data/ExtendedDictionary.sql added.</summary>
+    public sealed class ExtendedDictionaryDatabase : DictionaryDatabase
+    {
+        public ExtendedDictionaryDatabase() : base("SampleDictionary.sql", "ExtendedDictionary.sql")
+        {
+        }
+    }
+
+    [CollectionDefinition("extended dictionary")]
+    public class ExtendedDictionaryCollection : ICollectionFixture<ExtendedDictionaryDatabase>
     {
     }
 }

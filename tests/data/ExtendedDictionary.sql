@@ -1,0 +1,28 @@
+-- Added to the sample dictionary for the rarer shapes: a flow transmitter item on the component table, reached
+-- directly (path 0) and through a self join of the component table (components of the same loop), plain,
+-- filtered and twice over; and a unit lookup keyed by text.
+INSERT INTO Attributes VALUES
+ (210, 'CMPNT_FLOW_UOM', 'L23', NULL, NULL, 'Flow unit', NULL, NULL),
+ (2301, 'UOM_CODE', 'S16', NULL, NULL, 'Unit code', NULL, NULL),
+ (2302, 'UOM_NAME', 'S40', NULL, NULL, 'Unit name', NULL, NULL);
+
+INSERT INTO Entities VALUES (23, 'UOM', 'Units of measure', 2302, '2301', 'F');
+INSERT INTO LookupTables VALUES (23, 23, 'SPIREF');
+INSERT INTO UniqueAtts VALUES (20, 12, 210, 2, 'CMPNT_FLOW_UOM', 'Flow Unit', 'T');
+
+INSERT INTO Item VALUES (5, 'Flow Transmitter', 'Flow transmitter of a loop', 12, 'F', 'FT');
+
+INSERT INTO Relationships VALUES (4, 12, 12, 2, 2, 'N');
+INSERT INTO FilteredRelationship VALUES (2, 204, 4, 5, '''FT''');
+
+INSERT INTO SourceDestObjectRels VALUES
+ (4, 2, 5, '0', NULL, 'COMPONENT_AS_FLOW_TRANSMITTER', 'As flow transmitter'),
+ (5, 2, 5, '4', NULL, 'SAME_LOOP_COMPONENTS', 'Components of the same loop'),
+ (6, 2, 5, '-2', NULL, 'SAME_LOOP_FLOW_TRANSMITTERS', 'Flow transmitters of the same loop'),
+ (7, 5, 1, '4_4_1', NULL, 'LOOP_OF_SAME_LOOP_COMPONENTS', 'Loop of the components of the same loop'),
+ (8, 2, 2, '4', NULL, 'LOOP_NEIGHBOURS', 'Components of the same loop');
+
+INSERT INTO ItemAttributions VALUES
+ (17, 5, 4, '4', 'CMPNT_NAME', 'Same loop tag number', 0),
+ (18, 5, 4, '-2', 'CMPNT_NAME', 'Same loop flow transmitter', 0),
+ (19, 5, 20, '0', 'CMPNT_FLOW_UOM', 'Flow Unit', 0);
