@@ -16,7 +16,7 @@ namespace Melradex.DataModel.DataDictionary
         public Item Item { get; set; }
         public UniqueAtts Attribution { get; set; }
 
-        public HashSet<Relationships> Relationshipses = new HashSet<Relationships>();
+        public HashSet<Relationships> PathRelationships = new HashSet<Relationships>();
     }
     public class UniqueAtts
     {
@@ -87,7 +87,7 @@ namespace Melradex.DataModel.DataDictionary
         /// <summary>
         /// Ид ассоциаций
         /// </summary>
-        public HashSet<Relationships> PathRelationshipses = new HashSet<Relationships>();
+        public HashSet<Relationships> PathRelationships = new HashSet<Relationships>();
 
 
         public Item ParentItem { get; set; }

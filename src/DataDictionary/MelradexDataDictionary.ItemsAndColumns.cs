@@ -46,7 +46,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     {
                         Relationships rel;
                         if (RelationshipsCollection.TryGetValue(relationShipId, out rel))
-                            itemAttribution.Relationshipses.Add(rel);
+                            itemAttribution.PathRelationships.Add(rel);
                         else
                             MELRADEXLogger.LogException("LoadItemAttributionsCollection ", new NullReferenceException($"Missing Relation {relationShipId} on ItemAttribution Id {itemAttribution.Id}"));
                     }
@@ -54,7 +54,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     {
                         FilteredRelationship frel;
                         if (FilteredRelationshipCollection.TryGetValue(relationShipId * -1, out frel))
-                            itemAttribution.Relationshipses.Add(frel.Relationships);
+                            itemAttribution.PathRelationships.Add(frel.Relationships);
                         else
                             MELRADEXLogger.LogException("LoadItemAttributionsCollection ", new NullReferenceException($"Missing Filtered Relation {relationShipId} on ItemAttribution Id {itemAttribution.Id}"));
 

@@ -490,7 +490,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                         Relationships relationship;
                         if (RelationshipsCollection.TryGetValue(key, out relationship))
                         {
-                            sourceDestObjectRelsElement.PathRelationshipses.Add(relationship);  // adding normal relation entry
+                            sourceDestObjectRelsElement.PathRelationships.Add(relationship);  // adding normal relation entry
                         }
                         else
                         {
@@ -506,7 +506,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                         FilteredRelationship filteredRelationship;
                         if (FilteredRelationshipCollection.TryGetValue(((-1) * key), out filteredRelationship))
                         {
-                            sourceDestObjectRelsElement.PathRelationshipses.Add(filteredRelationship.Relationships);  // adding filtered relation entry
+                            sourceDestObjectRelsElement.PathRelationships.Add(filteredRelationship.Relationships);  // adding filtered relation entry
                         }
                         else
                         {
