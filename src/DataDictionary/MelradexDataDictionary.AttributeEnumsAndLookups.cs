@@ -414,16 +414,16 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
             String strAttrSQL = string.Empty;
 
-            String xxx = string.Empty;
-            var zzz = string.Empty;
+            String strAttrFrom = string.Empty;
+            var strAttrWhere = string.Empty;
             string strAttrSQLbyID;
             try
             {
-                GetAttrSQL(itemAttrID, ref strAttrSQL, ref xxx, ref zzz, true);
-                strAttrSQLbyID = strAttrSQL + xxx + zzz;
-                if ((strAttrSQL.Length > 0) && (xxx.Length > 0) && (zzz.Length > 0))
+                GetAttrSQL(itemAttrID, ref strAttrSQL, ref strAttrFrom, ref strAttrWhere, true);
+                strAttrSQLbyID = strAttrSQL + strAttrFrom + strAttrWhere;
+                if ((strAttrSQL.Length > 0) && (strAttrFrom.Length > 0) && (strAttrWhere.Length > 0))
                 {
-                    strAttrSQLbyID = strAttrSQL + xxx + zzz + "@EOS@";
+                    strAttrSQLbyID = strAttrSQL + strAttrFrom + strAttrWhere + "@EOS@";
                 }
                 else
                 {

@@ -13,7 +13,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private string GetRelatedItemSqlCondition(int itemID, int relID, string select)
         {
             MELRADEXLogger.LogStartMethod();
-            string rni = string.Empty;
+            string sourceItemId = string.Empty;
             string otherItemId = string.Empty;
             string fromTable = string.Empty;
             string rtnSql;
@@ -30,18 +30,18 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
                 if (unidirItem != null)
                 {
-                    if (Convert.ToInt32(unidirItem.ChildItemID) == Convert.ToInt32(itemID))
+                    if (Convert.ToInt32(unidirItem.ChildItemID) == itemID)
                     {
-                        rni = Convert.ToString(unidirItem.ChildItemID);
+                        sourceItemId = Convert.ToString(unidirItem.ChildItemID);
                         otherItemId = Convert.ToString(unidirItem.ParentItemID);
                     }
                     else
                     {
-                        rni = Convert.ToString(unidirItem.ParentItemID);
+                        sourceItemId = Convert.ToString(unidirItem.ParentItemID);
                         otherItemId = Convert.ToString(unidirItem.ChildItemID);
                     }
                 }
-                string sourceTableName = GetBaseTableForItem(Convert.ToInt32(rni));
+                string sourceTableName = GetBaseTableForItem(Convert.ToInt32(sourceItemId));
                 if (!String.IsNullOrEmpty(sourceTableName))
                 {
                     string pkList = GetTablePkList(sourceTableName);
@@ -61,7 +61,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                             tmpPk = pkList.Substring(0, pos);
                             pkList = pkList.Substring(pos + 1);
                         }
-                        if (rni.Equals(otherItemId) && unidirItem.Path != "0")
+                        if (sourceItemId.Equals(otherItemId) && unidirItem.Path != "0")
                         {
                             whereCondition += alias.ToString();
                         }
@@ -140,7 +140,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                             fromTablePart += alias.ToString();
                                             AddUniqueString(ref fromTable, fromTablePart);
                                             int aliasMode;
-                                            if (rni.Equals(otherItemId) && relationPath != "0")
+                                            if (sourceItemId.Equals(otherItemId) && relationPath != "0")
                                             {
                                                 aliasMode = 1;
                                                 whereCondition += alias.ToString();
