@@ -39,21 +39,21 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
 			string	strAliasedTable;
 
-			string	szTemp				= "";
+			string	strAliasedTables				= "";
 
 			string	strLinks			= string.Empty;
 
-			string	strEntityName;
+			string	strSourceAttrs;
 
-			string	strTempAlias;
+			string	strPathStep;
 
-			string	strTempString;
+			string	strDestAttrs;
 
 			string	strFromTable;
 
-			string	outerSingleEntityCondition;
+			string	strSourceKey;
 
-			string	outerSignleAttributeCondition;
+			string	strDestKey;
 
 			char		alias1	= 'A';
 
@@ -63,21 +63,21 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             
 			try
 			{
-				object	destItemID_temp = GetDestItemsForItemByItemID (relID,itemID,itemID);
+				dynamic	relationItems = GetDestItemsForItemByItemID (relID,itemID,itemID);
 			
-				if (((dynamic)destItemID_temp) != null)
+				if (relationItems != null)
 				{				 
-                    int destItemID = Convert.ToInt32(((dynamic)destItemID_temp).ChildItemID);
+                    int childItemID = Convert.ToInt32(relationItems.ChildItemID);
 
-                    if (destItemID == itemID)
+                    if (childItemID == itemID)
                     {
-                        strSourceItemID = Convert.ToString(((dynamic)destItemID_temp).ChildItemID);
-                        strOtherItemID = Convert.ToString(((dynamic)destItemID_temp).ParentItemID);
+                        strSourceItemID = Convert.ToString(relationItems.ChildItemID);
+                        strOtherItemID = Convert.ToString(relationItems.ParentItemID);
                     }
                     else
                     {
-                        strSourceItemID = Convert.ToString(((dynamic)destItemID_temp).ParentItemID);
-                        strOtherItemID = Convert.ToString(((dynamic)destItemID_temp).ChildItemID);
+                        strSourceItemID = Convert.ToString(relationItems.ParentItemID);
+                        strOtherItemID = Convert.ToString(relationItems.ChildItemID);
                     }
 
 					strBaseTable	= GetBaseTableForItem (Convert.ToInt32(strSourceItemID));
@@ -108,7 +108,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
                             String tableAlias;
 
-                            if (strSourceItemID.Equals(strOtherItemID) && (((dynamic)destItemID_temp).Path != "0"))
+                            if (strSourceItemID.Equals(strOtherItemID) && (relationItems.Path != "0"))
                             {
                                 tableAlias = alias1.ToString();
                             }
@@ -130,9 +130,9 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
 						moreThanOneResult = true;
 
-						if (((dynamic)destItemID_temp).Path != "0")
+						if (relationItems.Path != "0")
 						{
-							strLinks	=  ((dynamic)destItemID_temp).Path;
+							strLinks	=  relationItems.Path;
 							
 							do
 							{
@@ -141,73 +141,73 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 								if (findResult == -1)
 								{
 									moreThanOneResult	= false;
-									strTempAlias	= strLinks;
+									strPathStep	= strLinks;
 								}
 								else
 								{
-									strTempAlias	= strLinks.Substring(0,findResult);
+									strPathStep	= strLinks.Substring(0,findResult);
 									
 									strLinks		= strLinks.Substring(findResult+1);
 								}
 
 								tempStrWHERE	+= " AND ";
 								
-								if (Convert.ToInt32(strTempAlias) > 0)
+								if (Convert.ToInt32(strPathStep) > 0)
 								{
-									dynamic strLinkItem	= GetAttrRel (Convert.ToInt32(strTempAlias));
+									dynamic linkItem	= GetAttrRel (Convert.ToInt32(strPathStep));
 									
-									strEntityName	= (string)strLinkItem.SourceAttr;
+									strSourceAttrs	= linkItem.SourceAttr;
 									
-									strTempString	= (string)strLinkItem.DestAttr;
+									strDestAttrs	= linkItem.DestAttr;
 																				
 									do
 									{
-                                        findResult = strEntityName.IndexOf(",");
-									    findResult2 = strTempString.IndexOf(",");
+                                        findResult = strSourceAttrs.IndexOf(",");
+									    findResult2 = strDestAttrs.IndexOf(",");
 																
 										if (findResult == -1)
 										{
 											moreThanOneInnerResult	= false;
-											outerSingleEntityCondition	= strEntityName;
-											outerSignleAttributeCondition = strTempString;
+											strSourceKey	= strSourceAttrs;
+											strDestKey = strDestAttrs;
 										}
 										else
 										{
-											outerSingleEntityCondition	= strEntityName.Substring(0,findResult);
+											strSourceKey	= strSourceAttrs.Substring(0,findResult);
 									
-											strEntityName	= strEntityName.Substring(findResult+1);
+											strSourceAttrs	= strSourceAttrs.Substring(findResult+1);
 
-											outerSignleAttributeCondition	= strTempString.Substring(0,findResult2);
+											strDestKey	= strDestAttrs.Substring(0,findResult2);
 									
-											strTempString	= strTempString.Substring(findResult2+1);
+											strDestAttrs	= strDestAttrs.Substring(findResult2+1);
 																	
 										}
 		
-										if (strLinkItem.SourceTable == strLinkItem.DestTable)
+										if (linkItem.SourceTable == linkItem.DestTable)
 										{
 											// self join: every step gets its own alias
-											AddUniqueString(ref strFromList, strLinkItem.SourceTable);
+											AddUniqueString(ref strFromList, linkItem.SourceTable);
 
-											strAliasedTable	= strLinkItem.SourceTable;
+											strAliasedTable	= linkItem.SourceTable;
 											strAliasedTable	+= " ";
 											strAliasedTable	+= alias1.ToString();
 
 											AddUniqueString(ref strFromList, strAliasedTable);
 
 											if (alias != null)
-												AddUniqueString(ref szTemp, strAliasedTable);
+												AddUniqueString(ref strAliasedTables, strAliasedTable);
 
 											if (alias2 != alias1)
 												tempStrWHERE	+= alias2.ToString();
 											else
-												tempStrWHERE	+= strLinkItem.SourceTable;
+												tempStrWHERE	+= linkItem.SourceTable;
 
 											tempStrWHERE	+= ".";
-											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(outerSignleAttributeCondition)].Attribute_Name;
+											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(strDestKey)].Attribute_Name;
 											tempStrWHERE	+= " = ";
 											tempStrWHERE	+= alias1.ToString();
 											tempStrWHERE	+= ".";
-											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(outerSingleEntityCondition)].Attribute_Name;
+											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(strSourceKey)].Attribute_Name;
 											tempStrWHERE	+= " AND ";
 
 											if (bFirstAlias)
@@ -221,22 +221,22 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 										}
 										else
 										{
-											AddUniqueString(ref strFromList, strLinkItem.SourceTable);
+											AddUniqueString(ref strFromList, linkItem.SourceTable);
 
-											tempStrWHERE	+= strLinkItem.SourceTable;
+											tempStrWHERE	+= linkItem.SourceTable;
 											tempStrWHERE	+= ".";
-											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(outerSingleEntityCondition)].Attribute_Name;
+											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(strSourceKey)].Attribute_Name;
 											tempStrWHERE	+= " = ";
 
-											AddUniqueString(ref strFromList, strLinkItem.DestTable);
+											AddUniqueString(ref strFromList, linkItem.DestTable);
 
-											if (szTemp.Contains(strLinkItem.DestTable))
+											if (strAliasedTables.Contains(linkItem.DestTable))
 												tempStrWHERE	+= firstAlias;
 											else
-												tempStrWHERE	+= strLinkItem.DestTable;
+												tempStrWHERE	+= linkItem.DestTable;
 
 											tempStrWHERE	+= ".";
-											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(outerSignleAttributeCondition)].Attribute_Name;
+											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(strDestKey)].Attribute_Name;
 											tempStrWHERE	+= " AND ";
 										}
 	                               }
@@ -248,56 +248,56 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 								}
 								else
 								{
-									dynamic filterItem	= GetAttrFilterRel (Convert.ToInt32(strTempAlias)*(-1));
+									dynamic filterItem	= GetAttrFilterRel (Convert.ToInt32(strPathStep)*(-1));
 
-									dynamic strLinkItem	= GetAttrRel (Convert.ToInt32(filterItem.RelationShipID));
+									dynamic linkItem	= GetAttrRel (Convert.ToInt32(filterItem.RelationShipID));
 									
-									strEntityName		= (string)strLinkItem.SourceAttr;
-									strTempString		= (string)strLinkItem.DestAttr;
+									strSourceAttrs		= linkItem.SourceAttr;
+									strDestAttrs		= linkItem.DestAttr;
 
 									do
 									{
-                                        findResult = strEntityName.IndexOf(",");
-									    findResult2 = strTempString.IndexOf(",");
+                                        findResult = strSourceAttrs.IndexOf(",");
+									    findResult2 = strDestAttrs.IndexOf(",");
 																
 										if (findResult == -1)
 										{
 											moreThanOneInnerResult	= false;
-											outerSingleEntityCondition	= strEntityName;
-											outerSignleAttributeCondition = strTempString;
+											strSourceKey	= strSourceAttrs;
+											strDestKey = strDestAttrs;
 										}
 										else
 										{
-											outerSingleEntityCondition	= strEntityName.Substring(0,findResult);
+											strSourceKey	= strSourceAttrs.Substring(0,findResult);
 									
-											strEntityName	= strEntityName.Substring(findResult+1);
+											strSourceAttrs	= strSourceAttrs.Substring(findResult+1);
 
-											outerSignleAttributeCondition	= strTempString.Substring(0,findResult2);
+											strDestKey	= strDestAttrs.Substring(0,findResult2);
 									
-											strTempString	= strTempString.Substring(findResult2+1);
+											strDestAttrs	= strDestAttrs.Substring(findResult2+1);
 										}
 
-										AddUniqueString(ref strFromList, strLinkItem.SourceTable);
+										AddUniqueString(ref strFromList, linkItem.SourceTable);
 
-										tempStrWHERE	+= strLinkItem.SourceTable;
+										tempStrWHERE	+= linkItem.SourceTable;
 										tempStrWHERE	+= ".";
-										tempStrWHERE	+= AttributesCollection[Convert.ToInt32(outerSingleEntityCondition)].Attribute_Name;
+										tempStrWHERE	+= AttributesCollection[Convert.ToInt32(strSourceKey)].Attribute_Name;
 										tempStrWHERE	+= " = ";
 
-										if (strLinkItem.SourceTable == strLinkItem.DestTable)
+										if (linkItem.SourceTable == linkItem.DestTable)
 										{
-											strAliasedTable	= strLinkItem.DestTable;
+											strAliasedTable	= linkItem.DestTable;
 											strAliasedTable	+= " ";
 											strAliasedTable	+= alias1.ToString();
 
 											if (alias != null)
-												AddUniqueString(ref szTemp, strAliasedTable);
+												AddUniqueString(ref strAliasedTables, strAliasedTable);
 
 											AddUniqueString(ref strFromList, strAliasedTable);
 
 											tempStrWHERE	+= alias1.ToString();
 											tempStrWHERE	+= ".";
-											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(outerSignleAttributeCondition)].Attribute_Name;
+											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(strDestKey)].Attribute_Name;
 											tempStrWHERE	+= " AND ";
 
 											if (bFirstAlias)
@@ -310,11 +310,11 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 										}
 										else
 										{
-											AddUniqueString(ref strFromList, strLinkItem.DestTable);
+											AddUniqueString(ref strFromList, linkItem.DestTable);
 
-											tempStrWHERE	+= strLinkItem.DestTable;
+											tempStrWHERE	+= linkItem.DestTable;
 											tempStrWHERE	+= ".";
-											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(outerSignleAttributeCondition)].Attribute_Name;
+											tempStrWHERE	+= AttributesCollection[Convert.ToInt32(strDestKey)].Attribute_Name;
 											tempStrWHERE	+= " AND ";
 										}
 									}
@@ -370,7 +370,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 				throw new MelradexBaseException("GetRelatedItemsCondition failed: ",ex);
 			}
 			
-            alias = szTemp;
+            alias = strAliasedTables;
 
 			szWHERE	=  tempStrWHERE;
 
