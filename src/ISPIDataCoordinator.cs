@@ -84,7 +84,7 @@ namespace Melradex.DataModel.DataDictionary
 
         int GetItemByTableName(string tableName);
 
-        string GetItemData(string itemName, string itemData, bool reteieveItem);
+        string GetItemData(string itemName, string itemData, bool retrieveItem);
 
         string GetItemDataByAttrID(int attrID, string itemData);
 
@@ -168,7 +168,7 @@ namespace Melradex.DataModel.DataDictionary
 
         string GetAttrNameByAttrDisplayName(string itemName, string attrDisplayName);
 
-        int GetItemAttributeIdByAttributionId(int AttributeId);
+        int GetItemAttributeIdByAttributionId(int attributionId);
 
         string GetEnumerationListNameByAttrId(int attrId);
 

@@ -106,7 +106,7 @@ namespace Melradex.DataModel.DataDictionary
 
         int GetDependsOnAttrListByAttributionId(int attributionId, ref int[] attrList);
 
-        bool IsItemViewTable(string entityNumber);
+        bool IsItemViewTable(string attributeDatatype);
 
         string GetAttrLookUpAppSchema(int attributeNumber, string dataType);
 

@@ -1214,7 +1214,7 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
             return result;
         }
 
-        public string GetItemData(string itemName, string itemData, bool reteieveItem)
+        public string GetItemData(string itemName, string itemData, bool retrieveItem)
         {
             MELRADEXLogger.LogStartMethod();
             string retVal = string.Empty;
@@ -1225,7 +1225,7 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
                 if (item != null)
                 {
                     int itemId = item.Id;
-                    retVal = GetItemDataByID(itemId, itemData, reteieveItem);
+                    retVal = GetItemDataByID(itemId, itemData, retrieveItem);
                 }
             }
             catch (Exception ex)
@@ -1472,11 +1472,11 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
             string retVal = string.Empty;
             try
             {
-                SourceDestObjectRels srcDestOjbectRels = _melradexServ.SourceDestObjectRelsCollection.Values.FirstOrDefault(x =>
+                SourceDestObjectRels srcDestObjectRels = _melradexServ.SourceDestObjectRelsCollection.Values.FirstOrDefault(x =>
                                 x.Name.ToUpper().Equals(relName.ToUpper()));
-                if (srcDestOjbectRels != null)
+                if (srcDestObjectRels != null)
                 {
-                    int relId = srcDestOjbectRels.Id;
+                    int relId = srcDestObjectRels.Id;
                     retVal = GetRelationDataByRelID(relId, RelData);
                 }
             }
@@ -1772,14 +1772,14 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
             return returnValue;
         }
 
-        public int GetItemAttributeIdByAttributionId(int AttributionId)
+        public int GetItemAttributeIdByAttributionId(int attributionId)
         {
             MELRADEXLogger.LogStartMethod();
             int retVal = -1;
             try
             {
                 var matchingItems = _melradexServ.ItemAttributionsCollection
-                                    .Where(x => x.Value.AttributionId == AttributionId)
+                                    .Where(x => x.Value.AttributionId == attributionId)
                                     .ToList();
 
                 if (matchingItems.Any() && matchingItems.Count == 1)

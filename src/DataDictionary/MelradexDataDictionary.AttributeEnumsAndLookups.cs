@@ -235,14 +235,14 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             MELRADEXLogger.LogEndMethod();
         }
 
-        private object GetAttrData(int relationShipId)
+        private object GetAttrData(int itemAttrID)
         {
             MELRADEXLogger.LogStartMethod();
 
             object attrDataObject;
             try
             {
-                var item = ItemAttributionsCollection[relationShipId];
+                var item = ItemAttributionsCollection[itemAttrID];
                 attrDataObject = new
                                      {
                                          ColName = item.Attribution.Attribute.Attribute_Name,

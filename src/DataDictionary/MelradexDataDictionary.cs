@@ -1273,8 +1273,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
                 if (attribUomID > 0)
                 {
-                    var uomItemAttribtuonId = (from row in this.ItemAttributionsCollection[itemAttributionID].Item.ItemAttributionsList where row.Attribution.Attribute_Number == attribUomID select row).FirstOrDefault().Id;
-                    retVal = uomItemAttribtuonId;
+                    retVal = (from row in this.ItemAttributionsCollection[itemAttributionID].Item.ItemAttributionsList where row.Attribution.Attribute_Number == attribUomID select row).FirstOrDefault().Id;
                 }
             }
             catch (Exception ex)
