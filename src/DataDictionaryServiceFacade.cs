@@ -278,7 +278,7 @@ namespace Melradex.DataModel.DataDictionary
 
             int InvokeResult = _dataCoordinator.GetColumnList(TableName, ref strArray);
 
-            args[1] = (object)strArray;
+            args[1] = strArray;
             return InvokeResult;
         }
 

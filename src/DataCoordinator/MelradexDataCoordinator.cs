@@ -635,16 +635,16 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
                                 returnValue = Convert.ToString(codeListNumbers[i]);
                                 break;
                             case "ENUMINDEX":
-                                returnValue = Convert.ToString(codeListIndexes[i]);
+                                returnValue = codeListIndexes[i];
                                 break;
                             case "ENUMTEXT":
-                                returnValue = Convert.ToString(codeListTexts[i]);
+                                returnValue = codeListTexts[i];
                                 break;
                             case "ENUMSHORTTEXT":
-                                returnValue = Convert.ToString(codeListShortTexts[i]);
+                                returnValue = codeListShortTexts[i];
                                 break;
                             case "ENUMSORTVALUE":
-                                returnValue = Convert.ToString(codeListSortValues[i]);
+                                returnValue = codeListSortValues[i];
                                 break;
                         }
                         break;
@@ -690,16 +690,16 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
                                 returnValue = Convert.ToString(codeListNumbers[i]);
                                 break;
                             case "ENUMINDEX":
-                                returnValue = Convert.ToString(codeListIndexes[i]);
+                                returnValue = codeListIndexes[i];
                                 break;
                             case "ENUMTEXT":
-                                returnValue = Convert.ToString(codeListTexts[i]);
+                                returnValue = codeListTexts[i];
                                 break;
                             case "ENUMSHORTTEXT":
-                                returnValue = Convert.ToString(codeListShortTexts[i]);
+                                returnValue = codeListShortTexts[i];
                                 break;
                             case "ENUMSORTVALUE":
-                                returnValue = Convert.ToString(codeListSortValues[i]);
+                                returnValue = codeListSortValues[i];
                                 break;
                         }
                         break;
@@ -1033,7 +1033,7 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
                         retVal = _melradexServ.EntitiesCollection[entityNumber].Display;
                         break;
                     case "PRIMARYKEYATTRIBUTENUBMER":
-                        retVal = Convert.ToString(_melradexServ.EntitiesCollection[entityNumber].PrimaryKey);
+                        retVal = _melradexServ.EntitiesCollection[entityNumber].PrimaryKey;
                         break;
                     case "NAMECOLUMN":
                         retVal = _melradexServ.EntitiesCollection[entityNumber].EntityIdenAtts.Attribute_Name;
@@ -1768,7 +1768,7 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
                 MELRADEXLogger.LogException("GetAttrNameByAttrDisplayName Exception", ex);
                 returnValue = "-1";
             }
-            Melradex.Shared.Log.MELRADEXLogger.LogEndMethod();
+            MELRADEXLogger.LogEndMethod();
             return returnValue;
         }
 

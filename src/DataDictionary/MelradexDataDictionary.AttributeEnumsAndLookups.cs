@@ -277,7 +277,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                          RelationShipID = item.RelationshipId,
                                          AttributeValue = item.AttributeValue,
                                          Attribute_Name = item.Attribute.Attribute_Name,
-                                         Entity_Name = EntitiesCollection[Convert.ToInt32(item.Item.SourceTable)].Entity_Name
+                                         Entity_Name = EntitiesCollection[item.Item.SourceTable].Entity_Name
                                      };
             }
             catch (Exception exception)

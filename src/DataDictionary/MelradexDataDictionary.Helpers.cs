@@ -17,7 +17,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 			try
 			{
 				// Get the entity from the DD cache
-				var attribute = EntitiesCollection.Values.FirstOrDefault(x => x.Entity_Name.Equals((tableName).ToUpper()));
+				var attribute = EntitiesCollection.Values.FirstOrDefault(x => x.Entity_Name.Equals(tableName.ToUpper()));
 				pKeyValue = attribute.PrimaryKey;
 			}
 			catch (Exception ex)
@@ -37,7 +37,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
 			try
 			{
-				sTable = EntitiesCollection[Convert.ToInt32(ItemCollection[itemID].SourceTable)].Entity_Name;
+				sTable = EntitiesCollection[ItemCollection[itemID].SourceTable].Entity_Name;
 			}
 			catch (Exception e)
 			{

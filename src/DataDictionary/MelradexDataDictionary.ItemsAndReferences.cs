@@ -114,15 +114,15 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     attributereferencesql = "SELECT ";
                     attributereferencesql = attributereferencesql + string.Join(", ", itemAttribute.Attribution.Entity.PrimaryKeys.Select(x => x.Attribute_Name));
                     attributereferencesql = attributereferencesql + " FROM ";
-                    attributereferencesql = attributereferencesql + Convert.ToString(itemAttribute.Attribution.Entity.Entity_Name);
+                    attributereferencesql = attributereferencesql + itemAttribute.Attribution.Entity.Entity_Name;
                     attributereferencesql = attributereferencesql + " WHERE ";
-                    if (this.GetAttrDataType(Convert.ToString(itemAttribute.Attribution.Attribute.Attribute_DataType)).ToUpper().Contains("STRING"))
+                    if (this.GetAttrDataType(itemAttribute.Attribution.Attribute.Attribute_DataType).ToUpper().Contains("STRING"))
                         {
-                        attributereferencesql = attributereferencesql + "RTRIM (UPPER ( " + Convert.ToString(itemAttribute.Attribution.Attribute.Attribute_Name) + "))";
+                        attributereferencesql = attributereferencesql + "RTRIM (UPPER ( " + itemAttribute.Attribution.Attribute.Attribute_Name + "))";
                         }
                     else
                         {
-                        attributereferencesql = attributereferencesql + Convert.ToString(itemAttribute.Attribution.Attribute.Attribute_Name);
+                        attributereferencesql = attributereferencesql + itemAttribute.Attribution.Attribute.Attribute_Name;
                         }
 
                     attributereferencesql = attributereferencesql + " = ?";
@@ -652,7 +652,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 
             try
                 {
-                tableName = EntitiesCollection[Convert.ToInt32(ItemCollection[itemId].SourceTable)].Entity_Name;
+                tableName = EntitiesCollection[ItemCollection[itemId].SourceTable].Entity_Name;
                 }
             catch (Exception ex)
                 {

@@ -204,7 +204,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     var attrLookupsqlByLookUpID = GetAttrLookupSqlByLookUpID(lookup.ID);
                     if (attrLookupsqlByLookUpID != null)
                     {
-                        string attrPkeys = attrLookupsqlByLookUpID.PrimaryKey as string;
+                        string attrPkeys = attrLookupsqlByLookUpID.PrimaryKey;
                         var keys = attrPkeys.Split(',');
                         Attributes li = AttributesCollection[int.Parse(keys.Last())];
                         string primaryParent = li.Attribute_Name;
@@ -301,23 +301,23 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private void LoadCodeslistCollection()
         {
             MELRADEXLogger.LogStartMethod();
-            DataTable dt = SqlExecuter.Instance.Query($"select * from CodeLists");
+            DataTable dt = SqlExecuter.Instance.Query("select * from CodeLists");
             var dataRows = dt.AsEnumerable();
             CodeListsCollection =
                 new Dictionary<KeyValuePair<int, string>, CodeLists>();
             foreach (DataRow dataRow in dataRows)
             {
-                int codelistNumber = Convert.ToInt32(dataRow[$"codeList_number"]);
-                string codelistIndex = dataRow[$"codeList_index"].ToString();
+                int codelistNumber = Convert.ToInt32(dataRow["codeList_number"]);
+                string codelistIndex = dataRow["codeList_index"].ToString();
                 CodeListsCollection.Add(new KeyValuePair<int, string>(codelistNumber, codelistIndex),
                     new CodeLists()
                     {
                         Codelist_Number = codelistNumber,
                         Codelist_Index = codelistIndex,
-                        Codelist_Short_Text = dataRow[$"Codelist_Short_Text"].ToString(),
-                        Codelist_Text = dataRow[$"Codelist_Text"].ToString(),
-                        Codelist_Sort_Value = Convert.ToInt32(dataRow[$"Codelist_Sort_Value"]),
-                        Codelist_Constraint = Convert.ToInt32(dataRow[$"CODELIST_CONSTRAINT"]),
+                        Codelist_Short_Text = dataRow["Codelist_Short_Text"].ToString(),
+                        Codelist_Text = dataRow["Codelist_Text"].ToString(),
+                        Codelist_Sort_Value = Convert.ToInt32(dataRow["Codelist_Sort_Value"]),
+                        Codelist_Constraint = Convert.ToInt32(dataRow["CODELIST_CONSTRAINT"]),
                     });
             }
             MELRADEXLogger.LogEndMethod();
@@ -330,7 +330,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private void LoadEnumerationsCollection()
         {
             MELRADEXLogger.LogStartMethod();
-            DataTable dt = SqlExecuter.Instance.Query($"select * from Enumerations");
+            DataTable dt = SqlExecuter.Instance.Query("select * from Enumerations");
             var dataRows = dt.AsEnumerable();
             EnumerationsCollection =
                 new Dictionary<int, Enumerations>();
@@ -354,7 +354,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private void LoadLookupTablesCollection()
         {
             MELRADEXLogger.LogStartMethod();
-            DataTable dt = SqlExecuter.Instance.Query($"select * from lookuptables");
+            DataTable dt = SqlExecuter.Instance.Query("select * from lookuptables");
             var dataRows = dt.AsEnumerable();
             LookupTablesCollection =
                 new Dictionary<int, LookupTables>();
@@ -389,7 +389,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private void LoadFilteredRelationshipCollection()
         {
             MELRADEXLogger.LogStartMethod();
-            DataTable dt = SqlExecuter.Instance.Query($"select * from FilteredRelationship");
+            DataTable dt = SqlExecuter.Instance.Query("select * from FilteredRelationship");
             var dataRows = dt.AsEnumerable();
             FilteredRelationshipCollection =
                 new Dictionary<int, FilteredRelationship>();
@@ -445,7 +445,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private void LoadSourceDestObjectRelsCollection()
         {
             MELRADEXLogger.LogStartMethod();
-            DataTable dt = SqlExecuter.Instance.Query($"select * from SourceDestObjectRels");
+            DataTable dt = SqlExecuter.Instance.Query("select * from SourceDestObjectRels");
             var dataRows = dt.AsEnumerable();
             SourceDestObjectRelsCollection =
                 new Dictionary<int, SourceDestObjectRels>();
@@ -527,7 +527,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private void LoadRelationshipsCollection()
         {
             MELRADEXLogger.LogStartMethod();
-            DataTable dt = SqlExecuter.Instance.Query($"select * from Relationships");
+            DataTable dt = SqlExecuter.Instance.Query("select * from Relationships");
             var dataRows = dt.AsEnumerable();
             RelationshipsCollection =
                 new Dictionary<int, Relationships>();
@@ -592,7 +592,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
         private void LoadCorrelattsCollection()
         {
             MELRADEXLogger.LogStartMethod();
-            DataTable dt = SqlExecuter.Instance.Query($"select * from correlatts");
+            DataTable dt = SqlExecuter.Instance.Query("select * from correlatts");
             var dataRows = dt.AsEnumerable();
             CorrelattsCollection =
                 new Dictionary<int, Correlatts>();

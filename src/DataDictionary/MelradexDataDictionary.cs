@@ -372,9 +372,9 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 if (!string.IsNullOrEmpty(baseTable))
                 {
                     fullList.Add(baseTable);
-                    relatedTables.AddRange(from row in query select this.EntitiesCollection[Convert.ToInt32(this.GetBaseTableIdForItem(row.ChildItemId))].Entity_Name);
+                    relatedTables.AddRange(from row in query select this.EntitiesCollection[this.GetBaseTableIdForItem(row.ChildItemId)].Entity_Name);
 
-                    relatedTables.AddRange(from row in query select this.EntitiesCollection[Convert.ToInt32(this.GetBaseTableIdForItem(row.ParentItemId))].Entity_Name);
+                    relatedTables.AddRange(from row in query select this.EntitiesCollection[this.GetBaseTableIdForItem(row.ParentItemId)].Entity_Name);
 
                     foreach (string eachTable in relatedTables)
                     {
@@ -411,7 +411,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             int result;
             try
             {
-                result = this.EntitiesCollection[Convert.ToInt32(this.ItemCollection[itemID].SourceTable)].Entity_Number;
+                result = this.EntitiesCollection[this.ItemCollection[itemID].SourceTable].Entity_Number;
             }
             catch (Exception ex)
             {
@@ -527,7 +527,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             int val = 0;
             try
             {
-                Item item = (from c in (this.ItemCollection.Values) where c.Name == itemName select c).FirstOrDefault();
+                Item item = (from c in this.ItemCollection.Values where c.Name == itemName select c).FirstOrDefault();
 
                 if (item != null)
                 {

@@ -17,7 +17,7 @@ namespace Melradex.DataModel.DataDictionary.QueryCoordinator
             string sql = "";
             try
             {
-                sql = (new MelradexBasicServices()).GetDefinitionPreviewSql((long)queryId, definitionType);                
+                sql = new MelradexBasicServices().GetDefinitionPreviewSql(queryId, definitionType);                
             }
             catch (Exception ex)
             {
