@@ -982,8 +982,7 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
                                string.Equals(x.Entity_Name, entityName, StringComparison.CurrentCultureIgnoreCase));
                 if (entity != null)
                 {
-                    int pkAttrNumber = entity.Entity_Number;
-                    retVal = GetEntityDataByEntityNumber(pkAttrNumber, entityData);
+                    retVal = GetEntityDataByEntityNumber(entity.Entity_Number, entityData);
                 }
             }
             catch (Exception ex)

@@ -445,10 +445,8 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 {
                     relatedTables.Add(baseTable);
 
-                    foreach (SourceDestObjectRels rel in query)
+                    foreach (SourceDestObjectRels row in query)
                     {
-                        SourceDestObjectRels row = rel;
-
                         relatedTables.Add(this.EntitiesCollection[this.GetBaseTableIdForItem(row.ChildItemId)].Entity_Name);
 
                         relatedTables.AddRange(from x in this.SourceDestObjectRelsCollection.Values where x.ParentItemId == row.ChildItemId select this.EntitiesCollection[this.GetBaseTableIdForItem(x.ChildItemId)].Entity_Name);
@@ -855,7 +853,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 foreach (string pathStr in pathStrArray)
                 {
                     int pathInt = Convert.ToInt32(pathStr);
-                    if (Convert.ToInt32(pathStr) > 0)
+                    if (pathInt > 0)
                     {
                         attrList.AddRange(from attrData in this.RelationshipsCollection[pathInt].SourceCoratt.Attributes.Values select attrData.Attribute_Name);
                     }
