@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ADODB;
 using Melradex.Services;
 using Recordset = ADODB.Recordset;
 using Melradex.DataModel.DataDictionary.DataCoordinator;

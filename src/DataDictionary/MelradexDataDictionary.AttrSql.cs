@@ -8,7 +8,7 @@ using Melradex.Shared.MelradexException;
 namespace Melradex.DataModel.DataDictionary.DataDictionary
 {
     /// <summary>
-    /// spaceport Data Dictionary Business Layer.
+    /// Data Dictionary Business Layer.
     /// </summary>
     public partial class MelradexDataDictionary : ISPIDataDictionary, IDisposable
     {
