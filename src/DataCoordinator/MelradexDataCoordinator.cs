@@ -181,9 +181,9 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
             {
                 returnValue = _melradexServ.GetItemAttributeUomID(itemAttributionID);
             }
-            catch (Exception uce)
+            catch (Exception ex)
             {
-                MELRADEXLogger.LogException("GetItemAttributeUomID Exception ", uce);
+                MELRADEXLogger.LogException("GetItemAttributeUomID Exception ", ex);
                 returnValue = -1;
             }
             MELRADEXLogger.LogEndMethod();
@@ -198,9 +198,9 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
             {
                 returnValue = _melradexServ.GetItemAttributeUom(itemAttributionID);
             }
-            catch (Exception uce)
+            catch (Exception ex)
             {
-                MELRADEXLogger.LogException("GetItemAttributeUom Exception ", uce);
+                MELRADEXLogger.LogException("GetItemAttributeUom Exception ", ex);
                 returnValue = -1;
             }
             MELRADEXLogger.LogEndMethod();
@@ -215,9 +215,9 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
             {
                 returnValue = _melradexServ.GetItemAttributeUomType(itemAttributionID);
             }
-            catch (Exception uce)
+            catch (Exception ex)
             {
-                MELRADEXLogger.LogException("GetItemAttributeUomType Exception ", uce);
+                MELRADEXLogger.LogException("GetItemAttributeUomType Exception ", ex);
                 returnValue = -1;
             }
             MELRADEXLogger.LogEndMethod();

@@ -206,14 +206,14 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     {
                         string attrPkeys = attrLookupsqlByLookUpID.PrimaryKey;
                         var keys = attrPkeys.Split(',');
-                        Attributes li = AttributesCollection[int.Parse(keys.Last())];
-                        string primaryParent = li.Attribute_Name;
+                        Attributes keyAttribute = AttributesCollection[int.Parse(keys.Last())];
+                        string keyColumn = keyAttribute.Attribute_Name;
                         string dependsOnColumn = null;
-                        if (li.Attribute_DependsOnId != 0) 
+                        if (keyAttribute.Attribute_DependsOnId != 0) 
                         {
-                            dependsOnColumn = AttributesCollection[li.Attribute_DependsOnId].Attribute_Name;
+                            dependsOnColumn = AttributesCollection[keyAttribute.Attribute_DependsOnId].Attribute_Name;
                         }
-                        lookupSqlQuery = BuildLookupValuesSqlQuery(attrLookupsqlByLookUpID.Entity_Name, primaryParent, attrLookupsqlByLookUpID.Attribute_Name, dependsOnColumn);
+                        lookupSqlQuery = BuildLookupValuesSqlQuery(attrLookupsqlByLookUpID.Entity_Name, keyColumn, attrLookupsqlByLookUpID.Attribute_Name, dependsOnColumn);
                     }
                 }
             }
