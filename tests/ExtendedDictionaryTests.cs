@@ -46,6 +46,16 @@ namespace Melradex.DataDictionary.Tests
                          "AND COMPONENT.CMPNT_LOOP_ID = A.CMPNT_LOOP_ID AND A.CMPNT_LOOP_ID = B.CMPNT_LOOP_ID " +
                          "AND LOOP.LOOP_ID = A.CMPNT_LOOP_ID", twice);
             Assert.Equal(new[] { "102-FT-003" }, Select(twice, 2));
+
+            // a self join on two columns joins the one alias on both
+            string sameLoopAndType = (string)Call("GetRelatedItem", 2, 9).Result;
+            Assert.Equal("SELECT  A.CMPNT_ID FROM COMPONENT, COMPONENT A WHERE COMPONENT.CMPNT_ID = ?  " +
+                         "AND COMPONENT.CMPNT_LOOP_ID = A.CMPNT_LOOP_ID AND COMPONENT.CMPNT_FUNC_TYPE = A.CMPNT_FUNC_TYPE", sameLoopAndType);
+            Assert.Equal(new[] { "1" }, Select(sameLoopAndType, 1));
+            Assert.EndsWith(" = A.CMPNT_FUNC_TYPE AND COMPONENT.CMPNT_MFR_ID = 1", (string)Call("GetRelatedItem", 2, 10).Result);
+            Assert.EndsWith("WHERE COMPONENT.CMPNT_ID = ?  AND COMPONENT.CMPNT_LOOP_ID = A.CMPNT_LOOP_ID AND COMPONENT.CMPNT_FUNC_TYPE = A.CMPNT_FUNC_TYPE",
+                            (string)Call("GetRelatedItemByAttrID", 5, 9, 4).Result);
+            Assert.EndsWith(" = A.CMPNT_FUNC_TYPE AND COMPONENT.CMPNT_MFR_ID = 1", (string)Call("GetRelatedItemByAttrIDEX", 5, 10, 4).Result);
         }
 
         [Fact]
@@ -60,6 +70,12 @@ namespace Melradex.DataDictionary.Tests
             Assert.Equal("SELECT A.CMPNT_NAME FROM COMPONENT, COMPONENT A WHERE COMPONENT.CMPNT_ID = ? " +
                          "AND COMPONENT.CMPNT_LOOP_ID = A.CMPNT_LOOP_ID AND COMPONENT.CMPNT_FUNC_TYPE = 'FT'", filtered);
             Assert.Equal(new[] { "102-FT-003" }, Select(filtered, 3));
+
+            string sameLoopAndType = (string)Call("GetAttrDataByID", 20, "SQL", false).Result;
+            Assert.Equal("SELECT A.CMPNT_NAME FROM COMPONENT, COMPONENT A WHERE COMPONENT.CMPNT_ID = ? " +
+                         "AND COMPONENT.CMPNT_LOOP_ID = A.CMPNT_LOOP_ID AND COMPONENT.CMPNT_FUNC_TYPE = A.CMPNT_FUNC_TYPE", sameLoopAndType);
+            Assert.Equal(new[] { "101-FT-001" }, Select(sameLoopAndType, 1));
+            Assert.EndsWith(" = A.CMPNT_FUNC_TYPE AND COMPONENT.CMPNT_MFR_ID = 1", (string)Call("GetAttrDataByID", 21, "SQL", false).Result);
 
             // the unit's key is text: compared trimmed and in upper case
             Assert.Equal("SELECT UOM_NAME FROM UOM WHERE RTRIM( UPPER (UOM_CODE)) = ?", Call("GetAttrDataByID", 19, "REFERENCETOSQL", false).Result);

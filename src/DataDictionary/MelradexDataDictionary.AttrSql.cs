@@ -216,7 +216,8 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                                 szSQL = szSQL.Substring(0, 7) + szAlias + szSQL.Substring(7 + itemAttrData.BaseTable.Length);
                                                 bFirstAlias = false;
                                             }
-                                            cRepNo++;
+                                            if (!bFirstKey)
+                                                cRepNo++;
                                         }
                                         else
                                         {
@@ -284,7 +285,8 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                                 szSQL = szSQL.Substring(0, 7) + szAlias + szSQL.Substring(7 + itemAttrData.BaseTable.Length);
                                                 bFirstAlias = false;
                                             }
-                                            cRepNo++;
+                                            if (!bFirstKey)
+                                                cRepNo++;
                                         }
                                         else
                                         {

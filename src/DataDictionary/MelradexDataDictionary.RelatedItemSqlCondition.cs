@@ -176,7 +176,10 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                                 }
                                                 first = false;
                                             }
-                                            alias++;
+                                            if (!hasMoreAttributes)
+                                            {
+                                                alias++;
+                                            }
                                         }
                                         else
                                         {
@@ -241,7 +244,10 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                                                 select = select.Substring(0, 8) + firstAlias + select.Substring(8 + sourceTableName.Length);
                                                 first = false;
                                             }
-                                            alias++;
+                                            if (!hasMoreAttributes)
+                                            {
+                                                alias++;
+                                            }
                                         }
                                         else
                                         {

@@ -216,8 +216,11 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 												bFirstAlias	= false;
 											}
 
-											alias2 = alias1;
-											alias1++;
+											if (!moreThanOneInnerResult)
+											{
+												alias2 = alias1;
+												alias1++;
+											}
 										}
 										else
 										{
@@ -306,7 +309,8 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
 												bFirstAlias	= false;
 											}
 
-											alias1++;
+											if (!moreThanOneInnerResult)
+												alias1++;
 										}
 										else
 										{

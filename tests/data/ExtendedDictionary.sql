@@ -1,6 +1,7 @@
 -- Added to the sample dictionary for the rarer shapes: a flow transmitter item on the component table, reached
 -- directly (path 0) and through a self join of the component table (components of the same loop), plain,
--- filtered and twice over; and a unit lookup keyed by text.
+-- filtered and twice over, and through a self join on two columns (same loop and function type); and a unit lookup keyed
+-- by text.
 INSERT INTO Attributes VALUES
  (210, 'CMPNT_FLOW_UOM', 'L23', NULL, NULL, 'Flow unit', NULL, NULL),
  (2301, 'UOM_CODE', 'S16', NULL, NULL, 'Unit code', NULL, NULL),
@@ -26,3 +27,13 @@ INSERT INTO ItemAttributions VALUES
  (17, 5, 4, '4', 'CMPNT_NAME', 'Same loop tag number', 0),
  (18, 5, 4, '-2', 'CMPNT_NAME', 'Same loop flow transmitter', 0),
  (19, 5, 20, '0', 'CMPNT_FLOW_UOM', 'Flow Unit', 0);
+
+INSERT INTO Correlatts VALUES (6, '203,204');
+INSERT INTO Relationships VALUES (5, 12, 12, 6, 6, 'N');
+INSERT INTO FilteredRelationship VALUES (3, 205, 5, 5, '1');
+INSERT INTO SourceDestObjectRels VALUES
+ (9, 2, 5, '5', NULL, 'SAME_LOOP_AND_TYPE', 'Components of the same loop and type'),
+ (10, 2, 5, '-3', NULL, 'SAME_LOOP_AND_TYPE_OF_EMERSON', 'Components of the same loop and type as an Emerson one');
+INSERT INTO ItemAttributions VALUES
+ (20, 5, 4, '5', 'CMPNT_NAME', 'Same loop and type tag number', 0),
+ (21, 5, 4, '-3', 'CMPNT_NAME', 'Same loop and type tag number of an Emerson one', 0);
