@@ -1,10 +1,11 @@
 using System.Linq;
+using Melradex.DataModel.DataDictionary.DataCoordinator;
 using Xunit;
 using static Melradex.DataDictionary.Tests.DictionaryDatabase;
 
 namespace Melradex.DataDictionary.Tests
 {
-    /// <summary>J5 and J10 on the extended dictionary: direct relations, self joins, a lookup keyed by text.</summary>
+    /// <summary>J5, J9, J10 and J12 on the extended dictionary: direct relations, self joins, a lookup keyed by text, rows that point at nothing.</summary>
     [Collection("extended dictionary")]
     public class ExtendedDictionaryTests
     {
@@ -79,6 +80,17 @@ namespace Melradex.DataDictionary.Tests
 
             // the unit's key is text: compared trimmed and in upper case
             Assert.Equal("SELECT UOM_NAME FROM UOM WHERE RTRIM( UPPER (UOM_CODE)) = ?", Call("GetAttrDataByID", 19, "REFERENCETOSQL", false).Result);
+        }
+
+        [Fact]
+        public void RowsThatPointAtNothingFailWhereTheyAreFollowed()
+        {
+            // the attribution of no item (22) is loaded with the rest: the fixture's OpenConnection answers 1
+            // the complement of item 5 is of no item: its tables can't be listed
+            Assert.Equal(-1, Call("GetRelatedTablesExcludeSemi", 5).Result);
+            Assert.Equal(-1, Call("GetFullRelatedTablesExcludeSemi", 5).Result);
+            // a lookup with no key attribute is no child of the unit lookup
+            Assert.Equal(new[] { "UOM" }, new MelradexDataCoordinator().GetEnumerationListHierarchyByName("UOM", false).Select(list => list.Name));
         }
     }
 }

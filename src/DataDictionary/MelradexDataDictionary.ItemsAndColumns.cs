@@ -61,7 +61,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                     }
                 }
                 ItemAttributionsCollection.Add(itemAttribution.Id, itemAttribution);
-                ItemCollection[itemAttribution.ItemId].ItemAttributionsList.Add(itemAttribution);
+                item?.ItemAttributionsList.Add(itemAttribution);
             }
 
             MELRADEXLogger.LogEndMethod();

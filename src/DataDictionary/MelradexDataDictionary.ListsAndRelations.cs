@@ -279,7 +279,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 {
                     var matchString = lookup.Entity.PrimaryKey.Split(',').Last();
 
-                    lookupTablesResult = LookupTablesCollection.Values.Where( lt => int.Parse(matchString) == AttributesCollection[int.Parse(lt.Entity.PrimaryKey.Split(',').Last())].Attribute_DependsOnId);
+                    lookupTablesResult = LookupTablesCollection.Values.Where( lt => int.Parse(matchString) == AttributesCollection[int.Parse(lt.Entity.PrimaryKey.Split(',').Last())].Attribute_DependsOnId).ToList();
                 }
             }
             catch (Exception e)

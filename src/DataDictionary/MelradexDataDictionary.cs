@@ -349,6 +349,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             catch (Exception ex)
             {
                 MELRADEXLogger.LogException("GetRelatedTablesExcludeSemi failed: ", ex);
+                throw new MelradexBaseException("GetRelatedTablesExcludeSemi failed: ", ex);
             }
 
             MELRADEXLogger.LogEndMethod();
@@ -390,6 +391,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             catch (Exception ex)
             {
                 MELRADEXLogger.LogException("GetFullRelatedTablesExcludeSemi failed: ", ex);
+                throw new MelradexBaseException("GetFullRelatedTablesExcludeSemi failed: ", ex);
             }
 
             MELRADEXLogger.LogEndMethod();
@@ -415,8 +417,8 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             }
             catch (Exception ex)
             {
-                result = 0;
                 MELRADEXLogger.LogException("GetBaseTableIdForItem failed: ", ex);
+                throw new MelradexBaseException("GetBaseTableIdForItem failed: ", ex);
             }
 
             MELRADEXLogger.LogEndMethod();

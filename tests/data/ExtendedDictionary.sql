@@ -1,7 +1,7 @@
 -- Added to the sample dictionary for the rarer shapes: a flow transmitter item on the component table, reached
 -- directly (path 0) and through a self join of the component table (components of the same loop), plain,
--- filtered and twice over, and through a self join on two columns (same loop and function type); and a unit lookup keyed
--- by text.
+-- filtered and twice over, and through a self join on two columns (same loop and function type); a unit lookup keyed
+-- by text; and rows that point at nothing: a complement and an attribution of no item, a lookup with no key attribute.
 INSERT INTO Attributes VALUES
  (210, 'CMPNT_FLOW_UOM', 'L23', NULL, NULL, 'Flow unit', NULL, NULL),
  (2301, 'UOM_CODE', 'S16', NULL, NULL, 'Unit code', NULL, NULL),
@@ -33,7 +33,12 @@ INSERT INTO Relationships VALUES (5, 12, 12, 6, 6, 'N');
 INSERT INTO FilteredRelationship VALUES (3, 205, 5, 5, '1');
 INSERT INTO SourceDestObjectRels VALUES
  (9, 2, 5, '5', NULL, 'SAME_LOOP_AND_TYPE', 'Components of the same loop and type'),
- (10, 2, 5, '-3', NULL, 'SAME_LOOP_AND_TYPE_OF_EMERSON', 'Components of the same loop and type as an Emerson one');
+ (10, 2, 5, '-3', NULL, 'SAME_LOOP_AND_TYPE_OF_EMERSON', 'Components of the same loop and type as an Emerson one'),
+ (11, 5, 99, '0', 'COMPLEMENT', 'NO_ITEM', 'Complement of no item');
 INSERT INTO ItemAttributions VALUES
  (20, 5, 4, '5', 'CMPNT_NAME', 'Same loop and type tag number', 0),
- (21, 5, 4, '-3', 'CMPNT_NAME', 'Same loop and type tag number of an Emerson one', 0);
+ (21, 5, 4, '-3', 'CMPNT_NAME', 'Same loop and type tag number of an Emerson one', 0),
+ (22, 99, 4, '0', 'CMPNT_NAME', 'Tag number of no item', 0);
+
+INSERT INTO Entities VALUES (24, 'UOM_CLASS', 'Unit classes', NULL, '2401', 'F');
+INSERT INTO LookupTables VALUES (24, 24, 'SPIREF');
