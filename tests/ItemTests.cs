@@ -84,6 +84,8 @@ namespace Melradex.DataDictionary.Tests
                 Assert.Equal(new[] { "Function Type", "Range Max" }, (string[])args[3]);
                 Assert.Equal(new[] { "FT", "100" }, (string[])args[4]);
             }
+            // SPEC_MATERIAL's default is only spaces: no default
+            Assert.Empty((string[])Call("GetItemAttrListWithDefaultValuesOnly", 3).Args[1]);
         }
     }
 }

@@ -750,7 +750,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
                 int path;
                 this.ItemAttributionsCollection.Values.Where(row => row.ItemId == itemId && int.TryParse(row.Path, out path) && path <= 0).Select(row =>
                 {
-                    if (!string.IsNullOrEmpty(row.Attribution.Attribute.Attribute_DefValue) || !string.IsNullOrWhiteSpace(row.Attribution.Attribute.Attribute_DefValue))
+                    if (!string.IsNullOrEmpty(row.Attribution.Attribute.Attribute_DefValue) && !string.IsNullOrWhiteSpace(row.Attribution.Attribute.Attribute_DefValue))
                     {
                         attrNameList.Add(row.Name);
                         attrIDList.Add(row.Id);

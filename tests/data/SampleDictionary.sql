@@ -13,7 +13,7 @@ INSERT INTO Attributes VALUES
  (208, 'CMPNT_RANGE_UOM', 'S16', NULL, NULL, 'Range unit', NULL, NULL),
  (209, 'CMPNT_LOOP_REF', 'L22', NULL, NULL, 'Loop reference', NULL, NULL),
  (301, 'SPEC_CMPNT_ID', 'I', NULL, NULL, 'Specified component', NULL, NULL),
- (302, 'SPEC_MATERIAL', 'S40', NULL, NULL, 'Wetted material', NULL, NULL),
+ (302, 'SPEC_MATERIAL', 'S40', '  ', NULL, 'Wetted material', NULL, NULL),
  (2001, 'MFR_ID', 'L20', NULL, NULL, 'Manufacturer id', NULL, NULL),
  (2002, 'MFR_NAME', 'S40', NULL, NULL, 'Manufacturer name', NULL, NULL),
  (2101, 'MODEL_ID', 'L21', NULL, NULL, 'Model id', 2001, NULL),
