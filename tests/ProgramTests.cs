@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using Melradex.DataModel.DataDictionary;
 using Xunit;
@@ -34,6 +36,24 @@ namespace Melradex.DataDictionary.Tests
                 "error: No service facade method named 'NoSuchMethod'",
                 "error: Unknown DBMS type 'ORACLE': expected SQLSERVER or POSTGRESQL"
             }, output.ToString().TrimEnd('\n').Split('\n'));
+        }
+
+        [Fact]
+        public void ACallBeforeOpenConnectionFails()
+        {
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Melradex.DataDictionary.dll"))
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            using (var program = Process.Start(start))
+            {
+                var errors = program.StandardError.ReadToEndAsync();
+                program.StandardInput.WriteLine("GetItemAttrListByIDEX 2");
+                program.StandardInput.Close();
+                Assert.Equal("-1", program.StandardOutput.ReadToEnd().Trim());
+                program.WaitForExit();
+                errors.Wait();
+            }
         }
     }
 }

@@ -924,6 +924,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             catch (Exception ex)
                 {
                 MELRADEXLogger.LogException("GetItemAttrListByIDEX Exception ", ex);
+                throw new MelradexBaseException("GetItemAttrListByIDEX Exception ", ex);
                 }
             }
 
