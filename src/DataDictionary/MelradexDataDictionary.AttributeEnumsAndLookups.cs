@@ -17,7 +17,7 @@ namespace Melradex.DataModel.DataDictionary.DataDictionary
             MELRADEXLogger.LogStartMethod();
 
             string[] tempTokenString = null;
-            tempTokenString = strTarget.Split(' ');
+            tempTokenString = strTarget.Trim(' ').Split(' ');
             strTarget = "";
 
             try
