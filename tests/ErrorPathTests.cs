@@ -16,6 +16,7 @@ namespace Melradex.DataDictionary.Tests
             Assert.Equal(string.Empty, Call("GetItemData", "Pump", "NAME", false).Result);
             Assert.Equal("-1", Call("GetItemDataByID", 99, "NAME", false).Result);
             Assert.Equal(0, Call("GetItemAttributesCount", "Pump").Result);
+            Assert.Equal(-1, Call("GetItemAttrListEX", "Pump").Result);
             Assert.Equal(string.Empty, Call("GetAttrDataByID", 99, "NAME", false).Result);
             Assert.Equal("-1", Call("GetAttrDataByName", "Component", "NO_SUCH_ATTRIBUTE", "ID", false).Result);
             Assert.Equal("-1", Call("GetAttrDataType", "NO_SUCH_ATTRIBUTE").Result);

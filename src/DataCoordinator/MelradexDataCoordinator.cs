@@ -1146,7 +1146,11 @@ namespace Melradex.DataModel.DataDictionary.DataCoordinator
         public int GetItemAttrListEX(string itemName, ref string[] attrNameList, ref string[] attrDisplayNameList, ref int[] attrIDList)
         {
             MELRADEXLogger.LogStartMethod();
-            short itemID = Convert.ToInt16(GetItemData(itemName, "ID", false));
+            int itemID;
+            if (!int.TryParse(GetItemData(itemName, "ID", false), out itemID))
+            {
+                return -1;
+            }
             return GetItemAttrListByIDEX(itemID, ref attrNameList, ref attrDisplayNameList, ref attrIDList);
         }
 
