@@ -23,6 +23,8 @@ namespace Melradex.DataDictionary.Tests
             Assert.Equal("C_1", _coordinator.GetAlias(sql, "component", false));
             Assert.Equal("L_1.", _coordinator.GetAlias(sql, " LOOP ", true));
             Assert.Equal(string.Empty, _coordinator.GetAlias(sql, "MODEL", false));
+            // an alias is the word after the table; a later word's '_' makes none
+            Assert.Equal(string.Empty, _coordinator.GetAlias("select a.cmpnt_name from component a where a.cmpnt_loop_id = ?", "COMPONENT", false));
             Assert.Equal(string.Empty, _coordinator.GetAlias(string.Empty, "LOOP", true));
         }
     }

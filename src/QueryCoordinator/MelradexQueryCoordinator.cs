@@ -62,7 +62,7 @@ namespace Melradex.DataModel.DataDictionary.QueryCoordinator
                             if (indexSuffix > 0)
                             {
                                 var secondEndIndex = sql.IndexOf(' ', indexSuffix);
-                                if (secondEndIndex > 0 && secondEndIndex > indexEnd)
+                                if (secondEndIndex > 0 && secondEndIndex > indexEnd && secondEndIndex == sql.IndexOf(' ', indexEnd + 1))
                                 {
                                     alias = sql.Substring(indexEnd, secondEndIndex - indexEnd);
                                     alias = alias.Trim();
